@@ -22,7 +22,7 @@ using WP7_VoiceRecorder.resources;
 using System.IO.IsolatedStorage;
 using Microsoft.Phone.Tasks;
 using Microsoft.Phone.Marketplace;
-using WP7_VoiceRecorder.classes.Constants;
+using static WP7_VoiceRecorder.classes.Constants;
 
 namespace WP7_VoiceRecorder
 {

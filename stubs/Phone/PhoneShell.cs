@@ -49,7 +49,8 @@ namespace Microsoft.Phone.Controls
         {
             var parts = source.OriginalString.Split('?');
             var assembly = Application.Current.GetType().Assembly;
-            var type = assembly.GetType(XamlReader.ClassOf(assembly, parts[0].TrimStart('/')) ?? "");
+            var name = XamlReader.ClassOf(assembly, parts[0].TrimStart('/'));
+            var type = name == null ? null : assembly.GetType(name);
             if (type == null)
             {
                 try { throw new InvalidOperationException($"No XAML was found at the location '{parts[0]}'."); }

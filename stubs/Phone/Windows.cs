@@ -49,7 +49,9 @@ namespace System.Windows
         public static MessageBoxResult Show(string text, string caption, MessageBoxButton button)
         {
             Device.Out.WriteLine($"dialog {caption}: {text} [ok/cancel]");
-            return Device.In.ReadLine()?.Trim() == "ok" ? MessageBoxResult.OK : MessageBoxResult.Cancel;
+            var answer = Device.In.ReadLine()?.Trim();
+            Device.Out.WriteLine("> " + answer);
+            return answer == "ok" ? MessageBoxResult.OK : MessageBoxResult.Cancel;
         }
     }
 

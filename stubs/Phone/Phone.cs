@@ -31,6 +31,7 @@ namespace PhoneStandIn
         {
             (appAssembly, In, Out, Now, State) = (assembly, input, output, TimeSpan.Zero, new Dictionary<string, object>());
             Microphone.Default = new Microphone();
+            IsolatedStorageSettings.Drop();
             Guard(() =>
             {
                 Start();

@@ -18,14 +18,18 @@ public static class BackupService
         listener.Start();
         new Thread(() =>
         {
-            while (listener.IsListening)
+            try
             {
-                var context = listener.GetContext();
-                var request = XElement.Load(new StreamReader(context.Request.InputStream));
-                File.WriteAllBytes(Path.Combine(folder, (string)request.Element("Filename")), Convert.FromBase64String((string)request.Element("Bytes")));
-                using var writer = new StreamWriter(context.Response.OutputStream);
-                writer.Write(new XElement("int", (int)request.Element("Number1") + (int)request.Element("Number2")));
+                while (true)
+                {
+                    var context = listener.GetContext();
+                    var request = XElement.Load(new StreamReader(context.Request.InputStream));
+                    File.WriteAllBytes(Path.Combine(folder, (string)request.Element("Filename")), Convert.FromBase64String((string)request.Element("Bytes")));
+                    using var writer = new StreamWriter(context.Response.OutputStream);
+                    writer.Write(new XElement("int", (int)request.Element("Number1") + (int)request.Element("Number2")));
+                }
             }
+            catch (HttpListenerException) { } // stopped
         }) { IsBackground = true }.Start();
         return listener;
     }

@@ -87,9 +87,11 @@ namespace PhoneStandIn
             switch (words[0])
             {
                 case "tap": Tap(rest); break;
-                case "type": Find<TextBox>(rest.Split(' ')[0]).Text = rest.Split(' ', 2).ElementAtOrDefault(1) ?? ""; break;
+                case "type":
+                    if (Find<TextBox>(rest.Split(' ')[0]) is TextBox box) box.Text = rest.Split(' ', 2).ElementAtOrDefault(1) ?? "";
+                    break;
                 case "slide":
-                    var slider = Find<Slider>(rest.Split(' ')[0]);
+                    if (Find<Slider>(rest.Split(' ')[0]) is not Slider slider) break;
                     slider.Value = double.Parse(rest.Split(' ')[1], System.Globalization.CultureInfo.InvariantCulture);
                     slider.RaiseMouseLeave();
                     break;
@@ -114,7 +116,9 @@ namespace PhoneStandIn
 
         static T Find<T>(string name) where T : FrameworkElement
         {
-            return Shown(Frame.Page).OfType<T>().FirstOrDefault(e => e.Name == name) ?? throw new ArgumentException("nothing named " + name);
+            var element = Shown(Frame.Page).OfType<T>().FirstOrDefault(e => e.Name == name);
+            if (element == null) Out.WriteLine("nothing named " + name);
+            return element;
         }
 
         // Time passes: the microphone fills its buffers and the timers tick, in order.

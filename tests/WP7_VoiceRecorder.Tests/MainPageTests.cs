@@ -11,7 +11,7 @@ namespace WP7_VoiceRecorder.Tests
                 "type textBoxFileName first memo", "tap save", "tap play1");
             Assert.Contains("> tap stop\n-- /MainPage.xaml at 00:04.0 --\nvoice recorder\nSave the recording as\ntextBoxFileName: \"\"\n[buttonSave: save]\n00:02\n", output);
             Assert.Contains("> tap save\n-- /MainPage.xaml at 00:04.0 --\nvoice recorder\nsaved\n[play1: play]\n", output);
-            Assert.Contains("-- /PlayRecord.xaml?number=1", Screen(output));
+            Assert.Contains("-- /PlayRecord.xaml?number=1 at 00:04.0 --\nVOICE MEMO RECORDER\nplay record\nname: first memo\n", Screen(output));
             var memo = Assert.Single(Memos());
             Assert.Equal((1, "first memo", DateTime.Today), (memo.Number, memo.Name, memo.Date.Date));
             var wav = Bytes(memo);

@@ -99,7 +99,7 @@ namespace PhoneStandIn
                 case "back": if (!Frame.GoBack()) Close(); break;
                 case "go": Frame.Navigate(new Uri(rest, UriKind.Relative)); break;
                 case "leave": Leave(); break;
-                case "return": if (app == null) Return(); break;
+                case "return": if (app == null && left.Page != null) Return(); break;
                 default: Out.WriteLine("unknown command: " + line); break;
             }
         }
@@ -145,8 +145,8 @@ namespace PhoneStandIn
             Frame.Page.NavigatedFrom();
             PhoneApplicationService.Current.RaiseDeactivated();
             IsolatedStorageSettings.ApplicationSettings.Save();
-            left = (Frame.Page.Address, Frame.BackStack.Select(b => b.Address).ToList());
             Drop();
+            left = (Frame.Page.Address, Frame.BackStack.Select(b => b.Address).ToList());
         }
 
         // Coming back builds a new App, raises Activated and re-creates the top page from its address.
@@ -174,6 +174,7 @@ namespace PhoneStandIn
             Microphone.Default.Drop();
             IsolatedStorageSettings.Drop();
             app = null;
+            left = default;
         }
 
         static IEnumerable<UIElement> Shown(UIElement element)

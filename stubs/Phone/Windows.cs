@@ -72,7 +72,6 @@ namespace System.Windows
     {
         readonly Dictionary<DependencyProperty, object> values = new Dictionary<DependencyProperty, object>();
         public void SetValue(DependencyProperty property, object value) { values[property] = value; }
-        public object GetValue(DependencyProperty property) { return values.GetValueOrDefault(property); }
     }
 
     public class RoutedEventArgs : EventArgs { }

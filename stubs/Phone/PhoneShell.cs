@@ -205,7 +205,7 @@ namespace System.IO.IsolatedStorage
         }
 
         public bool Contains(string key) { return values.ContainsKey(key); }
-        public object this[string key] { get => values[key]; set => values[key] = value; }
+        public object this[string key] => values[key];
         public void Add(string key, object value) { values.Add(key, value); }
         public bool Remove(string key) { return values.Remove(key); }
     }

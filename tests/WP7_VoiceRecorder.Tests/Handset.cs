@@ -13,10 +13,8 @@ namespace WP7_VoiceRecorder.Tests
         // 70 seconds of 16-bit mono PCM that the stand-in's microphone hands out.
         protected static readonly byte[] Voice = Enumerable.Range(0, 16000 * 2 * 70).Select(i => (byte)(i * 7 % 251)).ToArray();
 
-        protected Handset()
+        static Handset()
         {
-            using var store = IsolatedStorageFile.GetUserStoreForApplication();
-            foreach (var file in store.GetFileNames()) store.DeleteFile(file);
             var wav = Path.Combine(Path.GetTempPath(), "phone-microphone.wav");
             using (var stream = File.Create(wav))
             {
@@ -25,6 +23,12 @@ namespace WP7_VoiceRecorder.Tests
                 Functions.UpdateWavHeader(stream);
             }
             Environment.SetEnvironmentVariable("PHONE_MICROPHONE", wav);
+        }
+
+        protected Handset()
+        {
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
+            foreach (var file in store.GetFileNames()) store.DeleteFile(file);
         }
 
         protected static string Run(params string[] lines)

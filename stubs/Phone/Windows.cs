@@ -13,6 +13,7 @@ namespace System.Windows
         public Application() { Current = this; }
         public SilverlightHost Host { get; } = new SilverlightHost();
         public IList ApplicationLifetimeObjects { get; } = new List<object>();
+        public ResourceDictionary Resources { get; } = new ResourceDictionary();
         public UIElement RootVisual { get; set; }
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
         internal bool Handle(Exception e)
@@ -23,6 +24,7 @@ namespace System.Windows
         }
     }
 
+    public class ResourceDictionary : Dictionary<object, object> { }
     public class SilverlightHost { public Settings Settings { get; } = new Settings(); }
     public class Settings { public bool EnableFrameRateCounter { get; set; } }
 

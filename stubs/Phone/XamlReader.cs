@@ -1,9 +1,11 @@
 // Stand-in for the XAML loader of Silverlight for Windows Phone: builds a page (or the app) from
 // its XAML file, embedded in the app's assembly under its file name. One element a tag; attributes
 // set the matching properties, x:Name'd elements go into the page's fields, and events are wired
-// to the page's methods. Theme resources, attached and layout-only attributes are passed over.
+// to the page's methods. A binding takes its value from an application resource by the binding's
+// path. Theme resources, attached and layout-only attributes are passed over.
 using System.Collections;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -43,6 +45,13 @@ namespace PhoneStandIn
                     type.GetProperty("Name")?.SetValue(target, value);
                     root.GetType().GetField(value, All)?.SetValue(root, target);
                 }
+                else if (Regex.Match(value, @"^\{Binding Path=([\w.]+), Source=\{StaticResource (\w+)\}\}$") is { Success: true } binding)
+                {
+                    var source = Application.Current.Resources[binding.Groups[2].Value];
+                    foreach (var part in binding.Groups[1].Value.Split('.'))
+                        source = source.GetType().GetProperty(part).GetValue(source);
+                    type.GetProperty(name).SetValue(target, source);
+                }
                 else if (attribute.Name.Namespace == X || name.Contains('.') || value.StartsWith("{")) { }
                 else if (type.GetEvent(name) is EventInfo e)
                 {
@@ -60,7 +69,9 @@ namespace PhoneStandIn
                 {
                     var property = type.GetProperty(name.Substring(name.IndexOf('.') + 1));
                     var items = child.Elements().Select(c => Build(root, c));
-                    if (property.GetValue(target) is IList list)
+                    if (property.GetValue(target) is IDictionary resources)
+                        foreach (var item in child.Elements()) resources.Add(item.Attribute(X + "Key").Value, Build(root, item));
+                    else if (property.GetValue(target) is IList list)
                         foreach (var item in items) list.Add(item);
                     else property.SetValue(target, items.Single());
                 }
@@ -70,7 +81,10 @@ namespace PhoneStandIn
 
         static object Build(object root, XElement element)
         {
-            var type = typeof(XamlReader).Assembly.GetTypes().Single(t => t.Name == element.Name.LocalName && t.IsPublic);
+            var name = element.Name;
+            var type = name.NamespaceName.StartsWith("clr-namespace:") && !name.NamespaceName.Contains(';')
+                ? root.GetType().Assembly.GetType(name.NamespaceName.Substring("clr-namespace:".Length) + "." + name.LocalName)
+                : typeof(XamlReader).Assembly.GetTypes().Single(t => t.Name == name.LocalName && t.IsPublic);
             var target = Activator.CreateInstance(type);
             Fill(root, target, element);
             return target;

@@ -40,6 +40,9 @@ namespace WP7_VoiceRecorder.Tests
         {
             var output = Run("tap info", "tap review", "tap get full version", "tap on the web", "tap about",
                 "tap hyperlinkButtonEmail", "tap hyperlinkButtonWebsite", "back", "tap about", "tap close");
+            Assert.Contains("> tap info\n-- /Info.xaml at 00:00.0 --\nVOICE MEMO RECORDER\ninfo\nRecords voice memos, saves them under a name and plays them back.\n"
+                + "The trial version saves two memos of at most 60 seconds.\n", output);
+            Assert.Contains("popup:\nvoice memo recorder\nemail\n[hyperlinkButtonEmail: support@recorder-studio.example]\nversion 1.0\nEnglish\nwebsite\n[hyperlinkButtonWebsite:", output);
             Assert.Contains("> tap review\nstore: opens the review page", output);
             Assert.Contains("> tap get full version\nstore: opens the detail page", output);
             Assert.Contains("> tap on the web\nbrowser: opens http://www.recorder-studio.example", output);

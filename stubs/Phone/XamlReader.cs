@@ -69,11 +69,14 @@ namespace PhoneStandIn
                 {
                     var property = type.GetProperty(name.Substring(name.IndexOf('.') + 1));
                     var items = child.Elements().Select(c => Build(root, c));
-                    if (property.GetValue(target) is IDictionary resources)
-                        foreach (var item in child.Elements()) resources.Add(item.Attribute(X + "Key").Value, Build(root, item));
-                    else if (property.GetValue(target) is IList list)
-                        foreach (var item in items) list.Add(item);
-                    else property.SetValue(target, items.Single());
+                    switch (property.GetValue(target))
+                    {
+                        case IDictionary resources:
+                            foreach (var item in child.Elements()) resources.Add(item.Attribute(X + "Key").Value, Build(root, item));
+                            break;
+                        case IList list: foreach (var item in items) list.Add(item); break;
+                        default: property.SetValue(target, items.Single()); break;
+                    }
                 }
                 else Add(target, Build(root, child));
             }

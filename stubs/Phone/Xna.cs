@@ -20,7 +20,7 @@ namespace Microsoft.Xna.Framework.Audio
 
     public class Microphone
     {
-        public static Microphone Default { get; internal set; } = new Microphone();
+        public static Microphone Default { get; internal set; }
         readonly Queue<byte[]> filled = new Queue<byte[]>();
         readonly byte[] source = Array.Empty<byte>();
         int read;

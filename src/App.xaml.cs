@@ -63,9 +63,10 @@ namespace WP7_VoiceRecorder
             {
                 // Display the current frame rate counters.
                 Application.Current.Host.Settings.EnableFrameRateCounter = true;
-
-                ApplicationLifetimeObjects.Add(new classes.XNAAsyncDispatcher(TimeSpan.FromMilliseconds(50)));
             }
+
+            // XNA's FrameworkDispatcher must be updated regularly for the microphone and the sounds.
+            ApplicationLifetimeObjects.Add(new classes.XNAAsyncDispatcher(TimeSpan.FromMilliseconds(50)));
 
             // Standard Silverlight initialization
             InitializeComponent();

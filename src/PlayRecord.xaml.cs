@@ -57,7 +57,7 @@ namespace WP7_VoiceRecorder
         private byte[] _orgStream;
         DispatcherTimer _sliderTimer = new DispatcherTimer();
         /// <summary>
-        /// Set by the first tick. The Tick handler is attached only while this is still false.
+        /// Set when the Tick handler is attached, so it is attached only once.
         /// </summary>
         private bool _sliderStarted;
         private int _refreshTime;
@@ -211,6 +211,14 @@ namespace WP7_VoiceRecorder
                 }
                 else
                 {
+                    // A sound still playing is stopped and released before it is replaced.
+                    if (_soundInstance != null)
+                    {
+                        _soundInstance.Stop();
+                        _soundInstance.Dispose();
+                        _sound.Dispose();
+                    }
+
                     // The whole file is played from byte zero as 16-bit mono, and ToArray hands
                     // the sound a copy of the buffer.
                     _sound = new SoundEffect(_stream.ToArray(), _microphone.SampleRate, AudioChannels.Mono);
@@ -223,6 +231,7 @@ namespace WP7_VoiceRecorder
                     if (!_sliderStarted)
                     {
                         _sliderTimer.Tick += new EventHandler(SliderTimeHandler);
+                        _sliderStarted = true;
                     }
                     _sliderTimer.Start();
 
@@ -396,7 +405,7 @@ namespace WP7_VoiceRecorder
 
             // The byte index is proportional to the slider. With 32000 bytes, position 15 of 60
             // gives 8000.
-            double calc = (position / totalTime) * _orgStream.Length;
+            double calc = totalTime > 0 ? (position / totalTime) * _orgStream.Length : 0;
             int l = int.Parse(Math.Round(calc, 0).ToString());
 
             // Array must be even
@@ -413,10 +422,16 @@ namespace WP7_VoiceRecorder
             {
                 // The arguments make playback start at byte count and run offset bytes to the end
                 // of the buffer. In the example this is bytes 8002 to 32000, an even start that
-                // keeps 16-bit samples aligned.
+                // keeps 16-bit samples aligned. The sound it replaces is released first.
+                if (_soundInstance != null)
+                {
+                    _soundInstance.Dispose();
+                    _sound.Dispose();
+                }
                 _sound = new SoundEffect(_orgStream.ToArray(), count, offsetCount, _microphone.SampleRate, AudioChannels.Mono, 0, 0);
                 _soundInstance = _sound.CreateInstance();
                 _soundInstance.Play();
+                _stateOfRecord = StateOfRecord.Play;
 
                 _sliderCounter = 0;
 
@@ -424,6 +439,7 @@ namespace WP7_VoiceRecorder
                 if (!_sliderStarted)
                 {
                     _sliderTimer.Tick += new EventHandler(SliderTimeHandler);
+                    _sliderStarted = true;
                 }
                 _sliderTimer.Start();
 

@@ -62,6 +62,10 @@ namespace WP7_VoiceRecorder
             {
                 ResultTextBox.Text = e.ResponseMessage.ToString();
             }
+            else
+            {
+                ResultTextBox.Text = e.ReceivingError.Message;
+            }
         }
 
         public class RequestMsg
@@ -78,8 +82,8 @@ namespace WP7_VoiceRecorder
         {
 
             RequestMsg aRequest = new RequestMsg();
-            aRequest.Number1 = Int32.Parse(Number1TextBox.Text);
-            aRequest.Number2 = Int32.Parse(Number2TextBox.Text);
+            if (!Int32.TryParse(Number1TextBox.Text, out aRequest.Number1)) return;
+            if (!Int32.TryParse(Number2TextBox.Text, out aRequest.Number2)) return;
             aRequest.Filename = "testfileVanafPhone.txt";
 
             GetRecordsFromIsolatedStorage();

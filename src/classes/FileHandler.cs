@@ -7,14 +7,16 @@ namespace WP7_VoiceRecorder.classes
     {
         public static void WriteByteFile(string name, byte[] bytes)
         {
-            IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
-            IsolatedStorageFileStream stream = new IsolatedStorageFileStream(name, FileMode.CreateNew, FileAccess.Write, store);
-            foreach (byte value in bytes)
+            using (IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication())
+            using (IsolatedStorageFileStream stream = new IsolatedStorageFileStream(name, FileMode.CreateNew, FileAccess.Write, store))
             {
-                stream.WriteByte(value);
+                foreach (byte value in bytes)
+                {
+                    stream.WriteByte(value);
+                }
+                stream.Flush();
+                stream.Close();
             }
-            stream.Flush();
-            stream.Close();
         }
 
         public static byte[] ReadByteFile(string name)

@@ -85,7 +85,7 @@ namespace Microsoft.Xna.Framework.Audio
         }
     }
 
-    public class SoundEffect
+    public class SoundEffect : IDisposable
     {
         internal readonly int Offset, Count;
 
@@ -101,9 +101,10 @@ namespace Microsoft.Xna.Framework.Audio
 
         public TimeSpan Duration { get; }
         public SoundEffectInstance CreateInstance() { return new SoundEffectInstance(this); }
+        public void Dispose() { } // the stand-in keeps no copy of the bytes
     }
 
-    public class SoundEffectInstance
+    public class SoundEffectInstance : IDisposable
     {
         readonly SoundEffect sound;
         TimeSpan end, left;
@@ -140,5 +141,7 @@ namespace Microsoft.Xna.Framework.Audio
             state = SoundState.Stopped;
             Device.Out.WriteLine("speaker: stops");
         }
+
+        public void Dispose() { state = SoundState.Stopped; }
     }
 }

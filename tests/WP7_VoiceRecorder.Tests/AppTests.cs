@@ -57,10 +57,10 @@ namespace WP7_VoiceRecorder.Tests
         [Fact]
         public void AFailedNavigationAndAnUnhandledExceptionAreLoggedAsErrors()
         {
-            var output = Run("go /NoSuchPage.xaml", "go /test.xaml", "tap send");
+            var output = Run("go /NoSuchPage.xaml", "go /PlayRecord.xaml?number=9");
             Assert.Contains("> go /NoSuchPage.xaml\nanalytics: event Error\n  errormessage: No XAML was found at the location '/NoSuchPage.xaml'.\n  errorstacktrace:    at ", output);
-            Assert.Contains("> tap send\nanalytics: event Error\n  errormessage: The input string '' was not in a correct format.\n  errorstacktrace:    at ", output);
-            Assert.Contains("at WP7_VoiceRecorder.Test.button1_Click", output);
+            Assert.Contains("> go /PlayRecord.xaml?number=9\nanalytics: event Error\n  errormessage: Object reference not set to an instance of an object.\n  errorstacktrace:    at ", output);
+            Assert.Contains("at WP7_VoiceRecorder.PlayRecord.StartPlayingRecord", output);
         }
     }
 }

@@ -21,10 +21,11 @@ namespace WP7_VoiceRecorder.Tests
         }
 
         [Fact]
-        public void SendToAServiceThatCantBeReachedShowsNoAnswerAndTheAppGoesOn()
+        public void SendWithoutNumbersOrToAServiceThatCantBeReachedKeepsTheAppGoing()
         {
-            var output = Run(Record("one", 1).Concat(Send).Append("back").ToArray());
-            Assert.Contains("> tap send\n-- /test.xaml at 00:01.0 --\nVOICE RECORDER\ntest\nNumber1TextBox: \"2\"\nNumber2TextBox: \"3\"\nResultTextBox: \"\"\n", output);
+            var output = Run(Record("one", 1).Concat(new[] { "go /test.xaml", "tap send" }).Concat(Send.Skip(1)).Append("back").ToArray());
+            Assert.Contains("> tap send\n-- /test.xaml at 00:01.0 --\nVOICE RECORDER\ntest\nNumber1TextBox: \"\"\nNumber2TextBox: \"\"\nResultTextBox: \"\"\n", output);
+            Assert.Contains("> tap send\n-- /test.xaml at 00:01.0 --\nVOICE RECORDER\ntest\nNumber1TextBox: \"2\"\nNumber2TextBox: \"3\"\nResultTextBox: \"Connection refused", output);
             Assert.Contains("> back\n-- /MainPage.xaml", output);
         }
     }

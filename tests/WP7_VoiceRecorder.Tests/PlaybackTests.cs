@@ -19,8 +19,9 @@ namespace WP7_VoiceRecorder.Tests
         [Fact]
         public void PlayRecordPlaysPausesResumesStopsAndSeeks()
         {
-            var output = Run(TwoMemos.Concat(new[] { "tap play2", "wait 3", "tap pause", "wait 2", "tap play", "tap stop", "slide TimeSlider 3" }).ToArray());
+            var output = Run(TwoMemos.Concat(new[] { "tap play2", "tap play", "wait 3", "tap pause", "wait 2", "tap play", "tap stop", "slide TimeSlider 3", "tap play" }).ToArray());
             Assert.Contains("> tap play2\nspeaker: plays 192044 bytes from byte 0 (6 s)\n-- /PlayRecord.xaml?number=2", output);
+            Assert.Contains("> tap play\nspeaker: stops\nspeaker: plays 192044 bytes from byte 0 (6 s)\n-- /PlayRecord.xaml?number=2", output);
             Assert.Contains("> wait 3\n-- /PlayRecord.xaml?number=2 at 00:11.0 --\nVOICE MEMO RECORDER\nplay record\n" +
                 "The trial version is limited. Get the full version to record more.\n[buttonGetFullVersion: get full version]\nTimeSlider: 2 of 6\n00:02\n00:06\n", output);
             Assert.Contains("> tap pause\nspeaker: pauses, 3 s left\n", output);
@@ -28,6 +29,14 @@ namespace WP7_VoiceRecorder.Tests
             Assert.Contains("> tap stop\nspeaker: stops\n-- /PlayRecord.xaml?number=2 at 00:13.0 --\nVOICE MEMO RECORDER\nplay record\n" +
                 "The trial version is limited. Get the full version to record more.\n[buttonGetFullVersion: get full version]\nTimeSlider: 0 of 6\n00:00\n", output);
             Assert.Contains("> slide TimeSlider 3\nspeaker: plays 96022 bytes from byte 96022 (3 s)\n", output);
+            Assert.Contains("> tap play\n-- /PlayRecord.xaml?number=2 at 00:13.0 --", output);
+        }
+
+        [Fact]
+        public void PlayRecordSeeksInAMemoShorterThanASecond()
+        {
+            var output = Run("tap record", "wait 0.5", "tap stop", "type textBoxFileName short", "tap save", "tap play1", "slide TimeSlider 0");
+            Assert.Contains("> slide TimeSlider 0\nspeaker: stops\nspeaker: plays 16044 bytes from byte 0 (0.5 s)\n-- /PlayRecord.xaml?number=1", output);
         }
 
         [Fact]

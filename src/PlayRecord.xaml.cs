@@ -277,8 +277,6 @@ namespace WP7_VoiceRecorder
             int timekInSec = int.Parse(Math.Round(timesInSec, 0).ToString());
             ZeroTime.Text = Functions.DisplayRecordedTime(timekInSec);
 
-            _sliderStarted = true;
-
             _refreshTime++;
             // Every 56 ticks, about 56 seconds of playback, idle detection is switched back on.
             if (_refreshTime > 55) // This is for application re-lock

@@ -273,9 +273,8 @@ namespace WP7_VoiceRecorder
             }
             _sliderCounter = 1;
 
-            double timesInSec = TimeSlider.Value * 10;
-            int timekInSec = int.Parse(Math.Round(timesInSec, 0).ToString());
-            ZeroTime.Text = Functions.DisplayRecordedTime(timekInSec);
+            int deciSeconds = int.Parse(Math.Round(TimeSlider.Value * 10, 0).ToString());
+            ZeroTime.Text = Functions.DisplayRecordedTime(deciSeconds);
 
             _refreshTime++;
             // Every 56 ticks, about 56 seconds of playback, idle detection is switched back on.
@@ -395,30 +394,28 @@ namespace WP7_VoiceRecorder
                 posit = (position / totalTime) * totalTime;
             }
 
-            double d = Math.Round(posit, 0);
-            int t = int.Parse(d.ToString());
-            ZeroTime.Text = Functions.DisplayRecordedTime(t * 10);
-            TimeSlider.Value = t;
+            int seconds = int.Parse(Math.Round(posit, 0).ToString());
+            ZeroTime.Text = Functions.DisplayRecordedTime(seconds * 10);
+            TimeSlider.Value = seconds;
 
 
             // The byte index is proportional to the slider. With 32000 bytes, position 15 of 60
             // gives 8000.
             double calc = totalTime > 0 ? (position / totalTime) * _orgStream.Length : 0;
-            int l = int.Parse(Math.Round(calc, 0).ToString());
+            int byteIndex = int.Parse(Math.Round(calc, 0).ToString());
 
             // Array must be even
-            int offset = ((_orgStream.Length - l) / 2) * 2;
+            int count = ((_orgStream.Length - byteIndex) / 2) * 2;
 
-            // offset is the remaining byte count rounded down to an even number, and count is the
-            // rest. For l = 8001 of 32000, offset is 23998 and count is 8002.
-            int count = _orgStream.Length - offset;
-            int offsetCount = offset;
+            // count is the remaining byte count rounded down to an even number, and offset is the
+            // rest. For byteIndex = 8001 of 32000, count is 23998 and offset is 8002.
+            int offset = _orgStream.Length - count;
 
-            // With the slider at the end, offset is 0 and no new sound is started, so playback
+            // With the slider at the end, count is 0 and no new sound is started, so playback
             // stays stopped.
-            if (offset > 0)
+            if (count > 0)
             {
-                // The arguments make playback start at byte count and run offset bytes to the end
+                // The arguments make playback start at byte offset and run count bytes to the end
                 // of the buffer. In the example this is bytes 8002 to 32000, an even start that
                 // keeps 16-bit samples aligned. The sound it replaces is released first.
                 if (_soundInstance != null)
@@ -426,7 +423,7 @@ namespace WP7_VoiceRecorder
                     _soundInstance.Dispose();
                     _sound.Dispose();
                 }
-                _sound = new SoundEffect(_orgStream.ToArray(), count, offsetCount, _microphone.SampleRate, AudioChannels.Mono, 0, 0);
+                _sound = new SoundEffect(_orgStream.ToArray(), offset, count, _microphone.SampleRate, AudioChannels.Mono, 0, 0);
                 _soundInstance = _sound.CreateInstance();
                 _soundInstance.Play();
                 _stateOfRecord = StateOfRecord.Play;

@@ -233,9 +233,9 @@ namespace WP7_VoiceRecorder
         {
             List<classes.Records> records = new List<classes.Records>();
             //get previous records
-            if (_settings.Contains("Records") && _settings["Records"] != null)
+            if (_settings.Contains(Constants.KeyStorageRecords) && _settings[Constants.KeyStorageRecords] != null)
             {
-                records = (List<classes.Records>)_settings["Records"];
+                records = (List<classes.Records>)_settings[Constants.KeyStorageRecords];
             }
             //nieuw nummer = hoogste nummer of 0 als er nog geen records zijn
             int number = 0;
@@ -253,11 +253,11 @@ namespace WP7_VoiceRecorder
                                 };
             SaveStreamInIsolatedStorage(streamLocation, _stream.ToArray());
             records.Add(newRecord);
-            if (_settings.Contains("Records"))
+            if (_settings.Contains(Constants.KeyStorageRecords))
             {
-                _settings.Remove("Records");
+                _settings.Remove(Constants.KeyStorageRecords);
             }
-            _settings.Add("Records", records);
+            _settings.Add(Constants.KeyStorageRecords, records);
             textBoxFileName.Text = string.Empty;
             //deselect saving data
             StackPanelSave.Visibility = Visibility.Collapsed;

@@ -91,22 +91,22 @@ namespace WP7_VoiceRecorder
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
             double position = 0;
-            if (PhoneApplicationService.Current.State.ContainsKey("KeyPosition"))
+            if (PhoneApplicationService.Current.State.ContainsKey(KeyPosition))
             {
-                position = Double.Parse(PhoneApplicationService.Current.State["KeyPosition"].ToString());
+                position = Double.Parse(PhoneApplicationService.Current.State[KeyPosition].ToString());
             }
 
-            if (PhoneApplicationService.Current.State.ContainsKey("KeyRecordNumber"))
+            if (PhoneApplicationService.Current.State.ContainsKey(KeyRecordNumber))
             {
-                _recordNumberToPlay = int.Parse(PhoneApplicationService.Current.State["KeyRecordNumber"].ToString());
+                _recordNumberToPlay = int.Parse(PhoneApplicationService.Current.State[KeyRecordNumber].ToString());
             }
 
             double totalTime = 0;
-            if (PhoneApplicationService.Current.State.ContainsKey("KeyTotalTime"))
+            if (PhoneApplicationService.Current.State.ContainsKey(KeyTotalTime))
             {
                 // int.Parse accepts this value because the page only ever sets the slider maximum
                 // to whole seconds.
-                totalTime = int.Parse(PhoneApplicationService.Current.State["KeyTotalTime"].ToString());
+                totalTime = int.Parse(PhoneApplicationService.Current.State[KeyTotalTime].ToString());
             }
 
             // Checking is it same record to play
@@ -169,23 +169,23 @@ namespace WP7_VoiceRecorder
             }
 
             // Each key is removed before Add, because Add fails on a key that is already present.
-            if (PhoneApplicationService.Current.State.ContainsKey("KeyPosition"))
+            if (PhoneApplicationService.Current.State.ContainsKey(KeyPosition))
             {
-                PhoneApplicationService.Current.State.Remove("KeyPosition");
+                PhoneApplicationService.Current.State.Remove(KeyPosition);
             }
-            PhoneApplicationService.Current.State.Add("KeyPosition", TimeSlider.Value);
+            PhoneApplicationService.Current.State.Add(KeyPosition, TimeSlider.Value);
 
-            if (PhoneApplicationService.Current.State.ContainsKey("KeyTotalTime"))
+            if (PhoneApplicationService.Current.State.ContainsKey(KeyTotalTime))
             {
-                PhoneApplicationService.Current.State.Remove("KeyTotalTime");
+                PhoneApplicationService.Current.State.Remove(KeyTotalTime);
             }
-            PhoneApplicationService.Current.State.Add("KeyTotalTime", TimeSlider.Maximum);
+            PhoneApplicationService.Current.State.Add(KeyTotalTime, TimeSlider.Maximum);
 
-            if (PhoneApplicationService.Current.State.ContainsKey("KeyRecordNumber"))
+            if (PhoneApplicationService.Current.State.ContainsKey(KeyRecordNumber))
             {
-                PhoneApplicationService.Current.State.Remove("KeyRecordNumber");
+                PhoneApplicationService.Current.State.Remove(KeyRecordNumber);
             }
-            PhoneApplicationService.Current.State.Add("KeyRecordNumber", _recordNumberToPlay);
+            PhoneApplicationService.Current.State.Add(KeyRecordNumber, _recordNumberToPlay);
 
             base.OnNavigatedFrom(e);
         }
@@ -257,9 +257,9 @@ namespace WP7_VoiceRecorder
         {
             // If the key is absent or null, _records keeps its earlier contents, which start as an
             // empty list.
-            if (_settings.Contains("Records") && _settings["Records"] != null)
+            if (_settings.Contains(KeyStorageRecords) && _settings[KeyStorageRecords] != null)
             {
-                _records = (List<Records>)_settings["Records"];
+                _records = (List<Records>)_settings[KeyStorageRecords];
             }
         }
 

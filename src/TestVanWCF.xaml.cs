@@ -98,7 +98,7 @@ namespace WP7_VoiceRecorder
 
         private void GetRecordsFromIsolatedStorage()
         {
-            if(_settings.Contains("Records") && _settings["Records"] != null) { _records = (List<classes.Records>) _settings["Records"];}
+            if(_settings.Contains(Constants.KeyStorageRecords) && _settings[Constants.KeyStorageRecords] != null) { _records = (List<classes.Records>) _settings[Constants.KeyStorageRecords];}
         }
    }
 }

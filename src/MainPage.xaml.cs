@@ -377,7 +377,7 @@ namespace WP7_VoiceRecorder
 
 namespace WP7_VoiceRecorder.classes
 {
-    #region Lastly: Dispatching XNA FrameworkDispatcher.Update calls
+    #region Dispatching XNA FrameworkDispatcher.Update calls
 
     public class XNAAsyncDispatcher : IApplicationService
     {

@@ -145,8 +145,8 @@ namespace WP7_VoiceRecorder
             // Uses the same event name and parameters as the unhandled-exception handler. The
             // failure is only logged: it is not marked handled and navigation is not retried.
             List<Parameter> parameters = new List<Parameter>();
-            parameters.Add(new Parameter("errormessage", (e.Exception.Message).ToString()));
-            parameters.Add(new Parameter("errorstacktrace", (e.Exception.StackTrace).ToString()));
+            parameters.Add(new Parameter("errormessage", e.Exception.Message));
+            parameters.Add(new Parameter("errorstacktrace", e.Exception.StackTrace.ToString()));
             Api.LogEvent("Error", parameters, false);
         }
 
@@ -156,8 +156,8 @@ namespace WP7_VoiceRecorder
             // Only logs the exception. e.Handled stays false, so this method does not mark the
             // exception handled.
             List<Parameter> parameters = new List<Parameter>();
-            parameters.Add(new Parameter("errormessage", (e.ExceptionObject.Message).ToString()));
-            parameters.Add(new Parameter("errorstacktrace", (e.ExceptionObject.StackTrace).ToString()));
+            parameters.Add(new Parameter("errormessage", e.ExceptionObject.Message));
+            parameters.Add(new Parameter("errorstacktrace", e.ExceptionObject.StackTrace.ToString()));
             Api.LogEvent("Error", parameters, false);
         }
 
